@@ -1,0 +1,22 @@
+using Xunit;
+
+namespace Tests
+{
+	public class RengaToIfcConverterTests
+	{
+		[Fact]
+		public void ConvertWritesTheIfcBesideTheProjectOrThrows()
+		{
+			var dir = Directory.CreateTempSubdirectory().FullName;
+			var path = Path.Combine(dir, "house.rnp");
+			File.WriteAllText(path, "");
+			using var converter = new RengaToIfcConverter.RengaToIfcConverter();
+
+			var ifc = converter.Convert(path);
+
+			Assert.Equal(Path.Combine(dir, "house.ifc"), ifc);
+			Assert.Contains("FILE_SCHEMA(('IFC4'))", File.ReadAllText(ifc));
+			Assert.Throws<InvalidOperationException>(() => converter.Convert(Path.Combine(dir, "none.rnp")));
+		}
+	}
+}
