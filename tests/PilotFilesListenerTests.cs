@@ -11,6 +11,7 @@ using static Ascon.Pilot.BimConverters.Core.ServerOperations.ServerOperationStat
 
 namespace Tests
 {
+	[Collection("Renga")]
 	public class PilotFilesListenerTests : IBimOperationsCallback
 	{
 		private readonly string _dir = Directory.CreateTempSubdirectory().FullName;

@@ -8,8 +8,8 @@ using Ascon.Pilot.DataClasses;
 namespace RengaToIfcConverter
 {
     /// <summary>
-    /// Plug-in converter for Renga projects; each Convert call starts its own Renga instance, and
-    /// Dispose quits one only if a conversion left it running.
+    /// Plug-in converter for Renga projects; each Convert call quits one a failed conversion left
+    /// running and starts its own Renga instance, and Dispose quits one a conversion left running.
     /// </summary>
     public class RengaToIfcConverter : IConverterToIfc, IDisposable
     {
@@ -25,6 +25,7 @@ namespace RengaToIfcConverter
 
         public string Convert(string path)
         {
+            _rengaApp?.Quit();
             _rengaApp = new Renga.Application();
             // OpenProject returns 0 on success; any other code aborts before export.
             if (_rengaApp.OpenProject(path) != 0)

@@ -1,9 +1,17 @@
 // Stand-in for the Renga CAD application's COM interface, as RengaToIfcConverter calls it: it opens a
-// project file that exists and exports a header-only IFC file naming it. It models nothing.
+// project file that exists and exports a header-only IFC file naming it. It models nothing but the count
+// of instances running.
 namespace Renga
 {
 	public class Application
 	{
+		public static int Running;
+
+		public Application()
+		{
+			Interlocked.Increment(ref Running);
+		}
+
 		public Project Project { get; private set; }
 
 		public int OpenProject(string path)
@@ -24,6 +32,7 @@ namespace Renga
 
 		public void Quit()
 		{
+			Interlocked.Decrement(ref Running);
 		}
 	}
 
