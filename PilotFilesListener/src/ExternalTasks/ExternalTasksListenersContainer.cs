@@ -22,9 +22,9 @@ namespace PilotFilesListener.ExternalTasks
 
 		public ExternalTasksListenersContainer(
 			IRepeatProcessingService repeatProcessingService, 
-			ICadFarmOperationManager carFarmManager)
+			ICadFarmOperationManager cadFarmManager)
 		{
-			_cadFarmQueueListener = new CadFarmQueueListener(repeatProcessingService, carFarmManager);
+			_cadFarmQueueListener = new CadFarmQueueListener(repeatProcessingService, cadFarmManager);
 		}
 		
 		public async Task ProcessExternalTaskAsync(DExternalTask externalTask)
